@@ -4,6 +4,7 @@ namespace SallyForOutlook
     {
         internal Microsoft.Office.Tools.Ribbon.RibbonTab tab1;
         internal Microsoft.Office.Tools.Ribbon.RibbonGroup group1;
+        internal Microsoft.Office.Tools.Ribbon.RibbonToggleButton toggleButton1;
 
         private System.ComponentModel.IContainer components = null;
 
