@@ -39,7 +39,12 @@ namespace SallyForOutlook
                 {
                     throw new Exception($"找不到嵌入资源: {resourceName}");
                 }
-                return new Bitmap(resourceStream);
+                // A bitmap needs its stream for its whole life, so the caller gets a copy that
+                // holds its own pixels once the stream is closed.
+                using (Bitmap image = new Bitmap(resourceStream))
+                {
+                    return new Bitmap(image);
+                }
             }
         }
 

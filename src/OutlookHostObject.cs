@@ -393,6 +393,12 @@ namespace SallyForOutlook
             try
             {
                 var recipients = JsonConvert.DeserializeObject<RecipientInfo[]>(recipientsJson);
+                // A missing list or address is refused before the existing recipients are removed.
+                if (recipients == null || recipients.Any(r => string.IsNullOrEmpty(r.emailAddress)))
+                {
+                    return;
+                }
+
                 MailItem mailItem = GetCurrentMailItem();
                 if (mailItem != null)
                 {
@@ -622,7 +628,8 @@ namespace SallyForOutlook
         public async Task<string> getAttachmentContent(string attachmentName)
         {
             // Returns base64 of the first attachment whose FileName matches, ignoring case. It is
-            // empty for no mail, no match or a failed export, so callers cannot tell these apart.
+            // empty for no mail, no match, a file over 5MB or a failed export, so callers cannot tell
+            // these apart.
             MailItem mailItem = GetCurrentMailItem();
             if (mailItem == null)
             {
@@ -650,6 +657,12 @@ namespace SallyForOutlook
                     {
                         // 按原生（未解码）方式导出文件
                         attachment.SaveAsFile(tempPath);
+
+                        // A file over MAX_EXTRACT_SIZE is not read and gives an empty string.
+                        if (new FileInfo(tempPath).Length > MAX_EXTRACT_SIZE)
+                        {
+                            return string.Empty;
+                        }
 
                         // 读取字节
                         byte[] bytes = File.ReadAllBytes(tempPath);
