@@ -115,7 +115,6 @@ namespace SallyForOutlook
                     return;
                 }
 
-                string content = value;
                 var inspector = GetActiveInspector();
                 if (inspector == null)
                     return;
@@ -123,7 +122,7 @@ namespace SallyForOutlook
                 var wordEditor = inspector.WordEditor as Microsoft.Office.Interop.Word.Document;
                 if (wordEditor == null)
                     return;
-                var selection = (wordEditor as Microsoft.Office.Interop.Word.Document)?.Application.Selection;
+                var selection = wordEditor?.Application.Selection;
 
                 if (selection != null)
                 {
@@ -131,7 +130,7 @@ namespace SallyForOutlook
                     var insertRange = selection.Range;
 
                     // 插入内容
-                    insertRange.InsertXML(content);
+                    insertRange.InsertXML(value);
 
                     // 获取插入后的新范围
                     var newRange = wordEditor.Range(insertRange.Start, insertRange.End);
@@ -164,14 +163,13 @@ namespace SallyForOutlook
                     return;
                 }
 
-                string content = value;
                 // 使用Word编辑器插入内容
                 var inspector = GetActiveInspector();
                 if (inspector == null)
                     return;
 
                 var wordEditor = inspector.WordEditor as Microsoft.Office.Interop.Word.Document;
-                var selection = (wordEditor as Microsoft.Office.Interop.Word.Document)?.Application.Selection;
+                var selection = wordEditor?.Application.Selection;
 
                 if (selection == null)
                 {
@@ -183,13 +181,13 @@ namespace SallyForOutlook
                 switch (position.ToLower())
                 {
                     case "after":
-                        selection.InsertAfter(content);
+                        selection.InsertAfter(value);
                         break;
                     case "before":
-                        selection.InsertBefore(content);
+                        selection.InsertBefore(value);
                         break;
                     default:
-                        selection.InsertAfter(content);
+                        selection.InsertAfter(value);
                         break;
                 }
 
@@ -226,7 +224,7 @@ namespace SallyForOutlook
                     return;
 
                 var wordEditor = inspector.WordEditor as Microsoft.Office.Interop.Word.Document;
-                var selection = (wordEditor as Microsoft.Office.Interop.Word.Document)?.Application.Selection;
+                var selection = wordEditor?.Application.Selection;
 
                 if (selection == null)
                     return;
@@ -608,10 +606,10 @@ namespace SallyForOutlook
             if (mailItem == null)
             {
                 // 返回一个空的字符串数组
-                return new System.Collections.Generic.List<string>().ToArray();
+                return new List<string>().ToArray();
             }
 
-            var attachmentList = new System.Collections.Generic.List<string>();
+            var attachmentList = new List<string>();
             foreach (Microsoft.Office.Interop.Outlook.Attachment attachment in mailItem.Attachments)
             {
                 Console.WriteLine($"Found attachment: {attachment.FileName}");
@@ -666,8 +664,7 @@ namespace SallyForOutlook
 
                         // 读取字节
                         byte[] bytes = File.ReadAllBytes(tempPath);
-                        string base64 = Convert.ToBase64String(bytes);
-                        return  base64;
+                        return Convert.ToBase64String(bytes);
                     }
                     catch (Exception ex)
                     {
