@@ -122,7 +122,7 @@ namespace SallyForOutlook
                 var wordEditor = inspector.WordEditor as Microsoft.Office.Interop.Word.Document;
                 if (wordEditor == null)
                     return;
-                var selection = wordEditor?.Application.Selection;
+                var selection = wordEditor.Application.Selection;
 
                 if (selection != null)
                 {
